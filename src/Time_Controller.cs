@@ -33,10 +33,18 @@ public class Time_Controller : MonoBehaviour
         Application.targetFrameRate = 60;
         current_day = daysOfWeek[0];
         Time_Phase = 1;
+        player_Controller = Player.GetComponent<Player_Controller>();
     }
 
     void Update()
     {
+        // One press at the door moves one phase on.
+        if (player_Controller.interact && !interact_Check && Vector3.Distance(Player.transform.position, Door.transform.position) <= 2)
+        {
+            Time_Phase++;
+        }
+        interact_Check = player_Controller.interact;
+
         // Reaching phase 4 ends the day. The week index wraps from 6 back to 0, so the first
         // rollover moves from Monday to Tuesday.
         if (Time_Phase >= 4)
