@@ -90,6 +90,6 @@ public static class Program
             + $" {Find<Light>("Directional Light").color} | camera {Camera.main.transform.position} | bullets {Count("Bullet(Clone)")} enemies {Count("Enemy(Clone)")} | money {Find<Economy>("Menu Manager").Money}";
     }
 
-    static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+    public static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     public static int Count(string name) => GameObject.scene.FindAll(o => o.name == name).Count;
 }

@@ -27,11 +27,10 @@ public class GameTests
         foreach (string command in commands) Assert.DoesNotContain("usage", Program.Step(command));
     }
 
-    static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
     static Transform Player => GameObject.Find("Player").transform;
     static float Facing => MathF.Atan2(Player.forward.x, Player.forward.z) * 180 / MathF.PI;
-    static string Text(string name) => Find<TextMeshProUGUI>(name).text;
-    static Time_Controller Clock => Find<Time_Controller>("Time Controller");
+    static string Text(string name) => Program.Find<TextMeshProUGUI>(name).text;
+    static Time_Controller Clock => Program.Find<Time_Controller>("Time Controller");
     static void ToDoor() => Run("move 1 0", "wait 0.2", "move 0 0");
     static void NextPhase(int times = 1) { for (int i = 0; i < times; i++) Run("interact", "wait 0.2"); }
 
@@ -86,9 +85,9 @@ public class GameTests
     public void InteractRaisesTheFlagForATenthOfASecondAndSometimesPlaysASound()
     {
         Play(false, "start", "interact");
-        Assert.True(Find<Player_Controller>("Player").interact);
+        Assert.True(Program.Find<Player_Controller>("Player").interact);
         Run("wait 0.1");
-        Assert.False(Find<Player_Controller>("Player").interact);
+        Assert.False(Program.Find<Player_Controller>("Player").interact);
         for (int i = 0; i < 300 && !output.ToString().Contains("plays interact"); i++) NextPhase();
         Assert.Contains("plays interact", output.ToString());
     }
@@ -130,11 +129,11 @@ public class GameTests
         ToDoor();
         NextPhase();
         Assert.Equal(2, Clock.Time_Phase);
-        Assert.Equal(new Color(0.7f, 0.72f, 0.3f), Find<Light>("Directional Light").color);
+        Assert.Equal(new Color(0.7f, 0.72f, 0.3f), Program.Find<Light>("Directional Light").color);
         NextPhase();
-        Assert.Equal(new Color(0.2f, 0.2f, 0.2f), Find<Light>("Directional Light").color);
+        Assert.Equal(new Color(0.2f, 0.2f, 0.2f), Program.Find<Light>("Directional Light").color);
         NextPhase();
-        Assert.Equal(new Color(1, 0.92f, 0.55f), Find<Light>("Directional Light").color);
+        Assert.Equal(new Color(1, 0.92f, 0.55f), Program.Find<Light>("Directional Light").color);
     }
 
     [Fact]
@@ -156,11 +155,11 @@ public class GameTests
         ToDoor();
         NextPhase(2);
         Run("wait 1");
-        Assert.Equal((2, 100), (Program.Count("Enemy(Clone)"), Find<Economy>("Menu Manager").Money));
+        Assert.Equal((2, 100), (Program.Count("Enemy(Clone)"), Program.Find<Economy>("Menu Manager").Money));
         Assert.Equal(new Vector3(-10, 0, 10), GameObject.Find("Enemy(Clone)").transform.position);
         NextPhase(1 + 5 * 3);
-        Assert.Equal(("Sunday", 100, 12), (Text("Day Text"), Find<Economy>("Menu Manager").Money, Program.Count("Enemy(Clone)")));
+        Assert.Equal(("Sunday", 100, 12), (Text("Day Text"), Program.Find<Economy>("Menu Manager").Money, Program.Count("Enemy(Clone)")));
         NextPhase(2);
-        Assert.Equal(50, Find<Economy>("Menu Manager").Money);
+        Assert.Equal(50, Program.Find<Economy>("Menu Manager").Money);
     }
 }
