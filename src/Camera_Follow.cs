@@ -18,7 +18,7 @@ public class Camera_Follow : MonoBehaviour
         Application.targetFrameRate = 60;
     }
 
-    private void FixedUpdate()
+    private void LateUpdate()
     {
         if (target != null)
         {

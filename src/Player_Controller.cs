@@ -127,7 +127,7 @@ public class Player_Controller : MonoBehaviour
             KMAiming.y = 0;
             Quaternion targetLookRotationMouse = Quaternion.LookRotation(KMAiming);
 
-            if (new Vector3(rotationTarget.x, 0, rotationTarget.z) != Vector3.zero)
+            if (KMAiming != Vector3.zero && new Vector3(rotationTarget.x, 0, rotationTarget.z) != Vector3.zero)
             {
                 // Slerp clamps t to 0..1, so a movementLookSpeed of 1 or more turns the player
                 // fully in one frame.

@@ -81,7 +81,7 @@ namespace UnityEngine
 
     public record WaitForSeconds(float seconds);
 
-    // One frame of 1/60 s: Start once, FixedUpdate, Update, then the coroutines that are due.
+    // One frame of 1/60 s: Start once, Update, LateUpdate, then the coroutines that are due.
     public static class PlayerLoop
     {
         internal static List<(IEnumerator routine, float resumeAt)> coroutines = new();
@@ -97,8 +97,8 @@ namespace UnityEngine
             List<MonoBehaviour> behaviours = new();
             foreach (GameObject o in GameObject.scene.ToArray()) if (o.activeSelf) foreach (Component c in o.components) if (c is MonoBehaviour b) behaviours.Add(b);
             foreach (MonoBehaviour b in behaviours) if (!b.started) { b.started = true; b.Call("Start"); }
-            foreach (MonoBehaviour b in behaviours) b.Call("FixedUpdate");
             foreach (MonoBehaviour b in behaviours) b.Call("Update");
+            foreach (MonoBehaviour b in behaviours) b.Call("LateUpdate");
             foreach (var c in coroutines.ToArray()) if (c.resumeAt <= Time.time + 0.0001f) { coroutines.Remove(c); Resume(c.routine); }
         }
     }

@@ -46,7 +46,9 @@ public class GameTests
     [Fact]
     public void CameraEasesAfterThePlayerAtItsOffset()
     {
-        Play(false, "start", "move 1 0", "wait 1");
+        Play(false, "start", "move 1 0");
+        Assert.True(Camera.main.transform.position.x > 0);
+        Run("wait 1");
         Assert.Equal((0, 60), (QualitySettings.vSyncCount, Application.targetFrameRate));
         Assert.InRange(Camera.main.transform.position.x, 1, Player.position.x - 1);
         Run("move 0 0", "wait 5");
