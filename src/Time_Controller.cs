@@ -16,13 +16,13 @@ public class Time_Controller : MonoBehaviour
     public Material stage_3;
     public Music_Controler music_controler;
     public GameObject MenuManager;
-    private bool NightCount;
+    private bool NightStarted;
     public Enemy_Spawner enemy_spawner;
 
     // Day counting
     public string current_day;
     private string[] daysOfWeek = { "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday", "Sunday" };
-    private int i;
+    private int dayIndex;
     public GameObject DayText;
     public GameObject RentDay;
 
@@ -49,14 +49,14 @@ public class Time_Controller : MonoBehaviour
         // rollover moves from Monday to Tuesday.
         if (Time_Phase >= 4)
         {
-            i++;  // Increment the day.
-            if (i > 6)
+            dayIndex++;  // Increment the day.
+            if (dayIndex > 6)
             {
-                i = 0;  // Wrap around if we're at the end of the week.
+                dayIndex = 0;  // Wrap around if we're at the end of the week.
             }
             // Weather is cleared on every new day and switched back on only for Wednesday.
             Weather.SetActive(false);
-            current_day = daysOfWeek[i];  // Update current_day.
+            current_day = daysOfWeek[dayIndex];  // Update current_day.
             DayText.GetComponent<TextMeshProUGUI>().text = current_day;
             if (current_day == daysOfWeek[6])
             {
@@ -80,7 +80,7 @@ public class Time_Controller : MonoBehaviour
         if (Time_Phase == 1)
         {
             Debug.Log(" Day");
-            NightCount = false;
+            NightStarted = false;
             Change_Light(1, 0.92f, 0.55f);
         }
         if (Time_Phase == 2)
@@ -93,12 +93,12 @@ public class Time_Controller : MonoBehaviour
             Debug.Log("night");
             // Night setup runs once per night even though Update runs every frame. Phase 1 resets
             // the flag.
-            if (!NightCount)
+            if (!NightStarted)
             {
                 enemy_spawner.night = true;
                 MenuManager.GetComponent<Economy>().NightCycle();
                 music_controler.song_choice = 2;
-                NightCount = true;
+                NightStarted = true;
             }
             Change_Light(0.2f, 0.2f, 0.2f);
         }
