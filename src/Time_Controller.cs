@@ -109,8 +109,6 @@ public class Time_Controller : MonoBehaviour
         // This depends on a scene object named exactly "Directional Light".
         Light lightComponent = GameObject.Find("Directional Light").GetComponent<Light>();
 
-        Color skylightColor = new Color(R, G, B);
-
-        lightComponent.color = skylightColor;
+        lightComponent.color = new Color(R, G, B);
     }
 }
